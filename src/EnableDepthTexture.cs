@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs in the editor too, so the depth texture shows in the Scene view.
+/// </summary>
+[ExecuteInEditMode]
+[RequireComponent(typeof(Camera))]
+public class EnableDepthTexture : MonoBehaviour {
+
+	public bool EnableInEditor = true;
+
+
+	void OnEnable() {
+		// Requests a depth texture from the camera while enabled and turns it off on disable.
+		camera.depthTextureMode = UnityEngine.DepthTextureMode.Depth;
+	}
+
+	void OnDisable() {
+		camera.depthTextureMode = UnityEngine.DepthTextureMode.None;
+	}
+
+	void Update() {
+	}
+
+}
