@@ -244,6 +244,8 @@ public class AquaticCreature : MonoBehaviour {
 
 		head.transform.rotation = rot * swimComponent;
 
+		headingAngle = getAngle(head.rotation, targetQuat);
+
 		swimTimer += Time.deltaTime;
 
 		// Above cruising speed the target speed drains by speedDecay each frame until moveSpeed

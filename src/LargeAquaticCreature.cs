@@ -144,7 +144,7 @@ public class LargeAquaticCreature : MonoBehaviour {
 
 			if(targetSpeed > 0)
 				speedError = 0.3f + (targetSpeed - moveSpeed) / fastestSpeed;
-				
+			dynamicFish.kickTail(speedError);
 
 
 			targetSwimAmplitudeX = Random.Range(swimAmplitudeMinX, swimAmplitudeMaxX);

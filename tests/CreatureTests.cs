@@ -1,0 +1,245 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class CreatureTests : Scene {
+	GameObject player, bite;
+	Transform head, target;
+	DynamicFish tail;
+	JawsAnimator jaws;
+
+	// What the creatures keep to themselves.
+	static float Private(object o, string field) {
+		return System.Convert.ToSingle(o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o));
+	}
+
+	static bool Flag(object o, string field) {
+		return (bool)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	}
+
+	static Transform Child(string name, Transform parent, Vector3 position) {
+		Transform t = new GameObject(name).transform;
+		t.position = position;
+		t.parent = parent;
+		return t;
+	}
+
+	void Tail(Transform head) {
+		tail = head.gameObject.AddComponent<DynamicFish>();
+		tail.bones = new Transform[4];
+		tail.targets = new Transform[4];
+		tail.tailAmplifier = new float[] { 1, 1, 1, 1 };
+		for (int i = 0; i < 4; i++) {
+			tail.bones[i] = Child("Bone", head, new Vector3(0, 0, -1 - i));
+			tail.targets[i] = Child("BoneTarget", head, new Vector3(0, 0, -1.5f - i));
+		}
+	}
+
+	// The jaws 1 in front of the head, the player far off, and an inactive bite prefab.
+	void Jaws(GameObject holder, Transform head) {
+		player = new GameObject("OVRCameraController");
+		player.transform.position = new Vector3(50, 0, 0);
+		bite = new GameObject("Bite");
+		bite.AddComponent<AutoDestroy>().timer = 0.5f;
+		bite.SetActive(false);
+		jaws = holder.AddComponent<JawsAnimator>();
+		jaws.upperJaw = Child("UpperJaw", head, head.position + Vector3.forward);
+		jaws.lowerJaw = Child("LowerJaw", head, head.position + Vector3.forward);
+		jaws.biteParticleSystem = bite;
+	}
+
+	// A creature at the origin facing +z: its head with body, tail bones and jaws, its "Target"
+	// child with a MovingTarget in a trigger zone, and the bite particle prefab.
+	dynamic Creature<T>(Vector3 targetAt) where T : MonoBehaviour {
+		T creature = Add<T>("Creature", Vector3.zero);
+		head = Child("Head", creature.transform, Vector3.zero);
+		head.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		head.gameObject.AddComponent<StruckHead>();
+		Tail(head);
+		Jaws(creature.gameObject, head);
+		MovingTarget moving = Add<MovingTarget>("Target", targetAt);
+		moving.transform.parent = creature.transform;
+		moving.movementZone = Add<BoxCollider>("Zone", new Vector3(0, 0, 30));
+		moving.movementZone.isTrigger = true;
+		moving.movementZone.size = new Vector3(10, 10, 10);
+		moving.changeTime = 1000;
+		target = moving.transform;
+		dynamic c = creature;
+		c.head = head;
+		c.body = head.GetComponent<Rigidbody>();
+		c.dynamicFish = tail;
+		c.jawsAnimator = jaws;
+		c.target = target;
+		c.defaultSpeed = 1;
+		c.fastestSpeed = 3;
+		c.turnSpeed = 1;
+		c.speedChangeChance = int.MaxValue;
+		c.faithfulness = int.MaxValue;
+		return c;
+	}
+
+	static float Yaw(Vector3 v) { return Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg; }
+
+	[Fact]
+	public void CreatureSwimsTowardsItsTargetAndReportsTheYawLeft() {
+		dynamic c = Creature<AquaticCreature>(new Vector3(10, 0, 10));
+		c.defaultRotateToTargetSpeed = 5;
+		c.swimAmplitudeMaxX = c.swimAmplitudeMaxY = 0;
+		Run(0.5f);
+		Assert.InRange(head.position.z, 0.2f, 1);
+		Assert.Equal(Mathf.DeltaAngle(Yaw(head.forward), Yaw(target.position - head.position)), (float)c.getHeadingAngle(), 1);
+		Assert.InRange((float)c.getHeadingAngle(), 10, 45);
+		Run(5);
+		Assert.InRange(Vector3.Angle(head.forward, target.position - head.position), 0, 5);
+	}
+
+	[Fact]
+	public void PlayerBecomesTheTargetOnlyInsideTheZoneAndIsDropped() {
+		dynamic c = Creature<AquaticCreature>(new Vector3(0, 0, 10));
+		c.friendliness = 2;
+		Run(0.2f);
+		Assert.False(c.playerIsTarget);
+		player.transform.position = new Vector3(0, 0, 30);
+		Run(0.02f);
+		Assert.True(c.playerIsTarget);
+		c.faithfulness = 2;
+		Run(0.02f);
+		Assert.False(c.playerIsTarget);
+	}
+
+	[Fact]
+	public void SpeedChangesSpeedUpKickTheTailAndRestartTheSway() {
+		dynamic c = Creature<AquaticCreature>(new Vector3(0, 0, 100));
+		c.speedChangeChance = 2;
+		Run(2);
+		Assert.InRange(head.position.z, 3, 6);
+		Assert.InRange(Private(tail, "amplitude"), 5, 60);
+		Assert.InRange(Private(c, "swimTimer"), 0, 0.3f);
+	}
+
+	[Fact]
+	public void BarrelRollTurnsOnceAroundWithoutSteering() {
+		dynamic c = Creature<AquaticCreature>(new Vector3(10, 0, 10));
+		c.defaultRotateToTargetSpeed = 1;
+		c.swimAmplitudeMaxX = c.swimAmplitudeMaxY = 0;
+		c.barrelRollChance = 2;
+		while (!(bool)Flag(c, "doBarrelRoll")) { Engine.Step(0.02f); }
+		c.barrelRollChance = 0;
+		Vector3 forward = head.forward, up = head.up;
+		float rolled = 0;
+		while ((bool)Flag(c, "doBarrelRoll")) {
+			Engine.Step(0.02f);
+			Assert.InRange(Vector3.Angle(forward, head.forward), 0, 0.1f);
+			rolled += Vector3.Angle(up, head.up);
+			up = head.up;
+		}
+		Assert.InRange(rolled, 358, 362);
+		Run(0.5f);
+		Assert.True(Vector3.Angle(forward, head.forward) > 1);
+	}
+
+	[Fact]
+	public void HeadFallsOnlyAboveTheWaterSurface() {
+		Add<Transform>("Water Surface", new Vector3(0, -1, 0));
+		dynamic c = Creature<AquaticCreature>(new Vector3(0, 0, 10));
+		Run(0.1f);
+		Assert.True(c.body.useGravity);
+		Assert.True(c.body.velocity.y < -0.5f);
+		head.position = new Vector3(0, -2, 0);
+		Run(0.02f);
+		Assert.False(c.body.useGravity);
+	}
+
+	[Fact]
+	public void LargeCreatureEasesItsSwayTowardsItsSpeed() {
+		dynamic c = Creature<LargeAquaticCreature>(new Vector3(0, 0, 100));
+		c.speedGovernsXSwimAmplitude = c.speedGovernsXSwimFrequency = true;
+		Run(1);
+		// Eases towards 100 × targetSpeed and 1 × targetSpeed: 1 - 0.98^50 of the way in a second.
+		Assert.InRange(Private(c, "swimAmplitudeX"), 62, 65);
+		Assert.InRange(Private(c, "swimFrequencyX"), 0.62f, 0.65f);
+	}
+
+	[Fact]
+	public void LargeCreatureChangesAReachedTargetAndBitesNearThePlayer() {
+		dynamic c = Creature<LargeAquaticCreature>(new Vector3(0, 0, 1.5f));
+		Run(0.04f);
+		Assert.True(target.GetComponent<BoxCollider>() == null && new Bounds(new Vector3(0, 0, 30), new Vector3(10, 10, 10)).Contains(target.position));
+		c.friendliness = 2;
+		player.transform.position = head.position - Vector3.up;
+		Run(0.02f);
+		Assert.True(jaws.getBiting());
+	}
+
+	[Fact]
+	public void LargeCreatureKicksItsTailOnASpeedChange() {
+		dynamic c = Creature<LargeAquaticCreature>(new Vector3(0, 0, 100));
+		Run(2);
+		Assert.InRange(Private(tail, "amplitude"), 0, 1);
+		c.speedChangeChance = 2;
+		Run(2);
+		Assert.InRange(Private(tail, "amplitude"), 5, 60);
+	}
+
+	[Theory, InlineData(false), InlineData(true)]
+	public void StruckCreatureTurnsAway(bool large) {
+		dynamic c = large ? Creature<LargeAquaticCreature>(new Vector3(0, 0, 20)) : Creature<AquaticCreature>(new Vector3(0, 0, 20));
+		Add<BoxCollider>("Rock", new Vector3(0, 0, 3));
+		player.transform.position = new Vector3(0, -1, 10);
+		c.playerIsTarget = true;
+		c.swimAmplitudeMaxX = c.swimAmplitudeMaxY = 0;
+		Vector3 was = target.position;
+		for (int frame = 0; frame < 500 && target.position == was; frame++) { Engine.Step(0.02f); }
+		Vector3 away = target.position - head.position;
+		Assert.True(Vector3.Angle(away, -head.forward) < 5 || Vector3.Angle(away, -head.right) < 5);
+		Assert.InRange(away.magnitude, 4.9f, 5.1f);
+		Assert.False(c.playerIsTarget);
+		Assert.InRange(Private(target.GetComponent<MovingTarget>(), "timer"), 0, 0.03f);
+	}
+
+	[Fact]
+	public void TailBonesAimAndOnlyBonesAfterTheSecondSwing() {
+		Tail(new GameObject("Fish").transform);
+		Run(0.3f);
+		for (int i = 0; i < 4; i++) {
+			Assert.InRange(Vector3.Angle(-tail.bones[i].right, tail.targets[i].position - tail.bones[i].position), 0, 0.1f);
+			Assert.Equal(i > 1, Vector3.Angle(tail.bones[i].up, Vector3.up) > 0.5f);
+		}
+		tail.kickTail(10000);
+		Assert.Equal(tail.maxFrequency, Private(tail, "targetFrequency"));
+		tail.kickTail(0);
+		Assert.Equal(tail.defaultFrequency, Private(tail, "targetFrequency"));
+	}
+
+	[Fact]
+	public void UnfriendlyJawsOpenWideNearThePlayerAndBite() {
+		Jaws(new GameObject("Shark"), new GameObject("Head").transform);
+		Engine.Step(0.02f);
+		jaws.friendly = false;
+		player.transform.position = new Vector3(0, -1, 2.5f);
+		Run(1);
+		Assert.Equal(334.5f, jaws.upperJaw.localRotation.eulerAngles.z, 0.5f);
+		Assert.Equal(25.5f, jaws.lowerJaw.localRotation.eulerAngles.z, 0.5f);
+		jaws.setBiting(true);
+		Run(0.02f);
+		Near(player.transform.position, GameObject.Find("Bite(Clone)").transform.position);
+		Run(0.6f);
+		Assert.Null(GameObject.Find("Bite(Clone)"));
+		Assert.Equal(4.5f, jaws.upperJaw.localRotation.eulerAngles.z, 0.5f);
+		Run(0.5f);
+		Assert.True(jaws.getBiting());
+		Run(0.3f);
+		Assert.False(jaws.getBiting());
+	}
+
+	[Fact]
+	public void FriendlyJawsOnlyOpenNowAndThen() {
+		Jaws(new GameObject("Shark"), new GameObject("Head").transform);
+		jaws.mouthOpenChance = 2;
+		player.transform.position = new Vector3(0, -1, 2.5f);
+		jaws.setBiting(true);
+		Run(3);
+		Assert.Null(GameObject.Find("Bite(Clone)"));
+		Assert.Equal(359.5f, jaws.upperJaw.localRotation.eulerAngles.z, 0.5f);
+	}
+}
