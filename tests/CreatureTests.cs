@@ -164,7 +164,7 @@ public class CreatureTests : Scene {
 	public void LargeCreatureChangesAReachedTargetAndBitesNearThePlayer() {
 		dynamic c = Creature<LargeAquaticCreature>(new Vector3(0, 0, 1.5f));
 		Run(0.04f);
-		Assert.True(target.GetComponent<BoxCollider>() == null && new Bounds(new Vector3(0, 0, 30), new Vector3(10, 10, 10)).Contains(target.position));
+		Assert.True(target.GetComponent<MovingTarget>().movementZone.bounds.Contains(target.position));
 		c.friendliness = 2;
 		player.transform.position = head.position - Vector3.up;
 		Run(0.02f);
@@ -241,5 +241,22 @@ public class CreatureTests : Scene {
 		Run(3);
 		Assert.Null(GameObject.Find("Bite(Clone)"));
 		Assert.Equal(359.5f, jaws.upperJaw.localRotation.eulerAngles.z, 0.5f);
+	}
+
+	[Fact]
+	public void TargetMovesIntoItsZoneAfterChangeTimeAndAtOnceOnChange() {
+		MovingTarget moving = Add<MovingTarget>("Target", Vector3.zero);
+		moving.movementZone = Add<BoxCollider>("Zone", new Vector3(0, 0, 30));
+		moving.movementZone.size = new Vector3(10, 10, 10);
+		moving.changeTime = 1;
+		Run(1.02f);
+		Assert.True(moving.movementZone.bounds.Contains(moving.transform.position));
+		moving.changeTime = 1000;
+		moving.transform.position = Vector3.zero;
+		Run(0.1f);
+		Assert.Equal(Vector3.zero, moving.transform.position);
+		moving.change();
+		Run(0.02f);
+		Assert.True(moving.movementZone.bounds.Contains(moving.transform.position));
 	}
 }
