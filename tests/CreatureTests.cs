@@ -9,12 +9,8 @@ public class CreatureTests : Scene {
 	JawsAnimator jaws;
 
 	// What the creatures keep to themselves.
-	static float Private(object o, string field) {
-		return System.Convert.ToSingle(o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o));
-	}
-
-	static bool Flag(object o, string field) {
-		return (bool)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	static object Private(object o, string field) {
+		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	static Transform Child(string name, Transform parent, Vector3 position) {
@@ -113,8 +109,8 @@ public class CreatureTests : Scene {
 		c.speedChangeChance = 2;
 		Run(2);
 		Assert.InRange(head.position.z, 3, 6);
-		Assert.InRange(Private(tail, "amplitude"), 5, 60);
-		Assert.InRange(Private(c, "swimTimer"), 0, 0.3f);
+		Assert.InRange((float)Private(tail, "amplitude"), 5, 60);
+		Assert.InRange((float)Private(c, "swimTimer"), 0, 0.3f);
 	}
 
 	[Fact]
@@ -123,11 +119,11 @@ public class CreatureTests : Scene {
 		c.defaultRotateToTargetSpeed = 1;
 		c.swimAmplitudeMaxX = c.swimAmplitudeMaxY = 0;
 		c.barrelRollChance = 2;
-		while (!(bool)Flag(c, "doBarrelRoll")) { Engine.Step(0.02f); }
+		while (!(bool)Private(c, "doBarrelRoll")) { Engine.Step(0.02f); }
 		c.barrelRollChance = 0;
 		Vector3 forward = head.forward, up = head.up;
 		float rolled = 0;
-		while ((bool)Flag(c, "doBarrelRoll")) {
+		while ((bool)Private(c, "doBarrelRoll")) {
 			Engine.Step(0.02f);
 			Assert.InRange(Vector3.Angle(forward, head.forward), 0, 0.1f);
 			rolled += Vector3.Angle(up, head.up);
@@ -156,8 +152,8 @@ public class CreatureTests : Scene {
 		c.speedGovernsXSwimAmplitude = c.speedGovernsXSwimFrequency = true;
 		Run(1);
 		// Eases towards 100 × targetSpeed and 1 × targetSpeed: 1 - 0.98^50 of the way in a second.
-		Assert.InRange(Private(c, "swimAmplitudeX"), 62, 65);
-		Assert.InRange(Private(c, "swimFrequencyX"), 0.62f, 0.65f);
+		Assert.InRange((float)Private(c, "swimAmplitudeX"), 62, 65);
+		Assert.InRange((float)Private(c, "swimFrequencyX"), 0.62f, 0.65f);
 	}
 
 	[Fact]
@@ -175,10 +171,10 @@ public class CreatureTests : Scene {
 	public void LargeCreatureKicksItsTailOnASpeedChange() {
 		dynamic c = Creature<LargeAquaticCreature>(new Vector3(0, 0, 100));
 		Run(2);
-		Assert.InRange(Private(tail, "amplitude"), 0, 1);
+		Assert.InRange((float)Private(tail, "amplitude"), 0, 1);
 		c.speedChangeChance = 2;
 		Run(2);
-		Assert.InRange(Private(tail, "amplitude"), 5, 60);
+		Assert.InRange((float)Private(tail, "amplitude"), 5, 60);
 	}
 
 	[Theory, InlineData(false), InlineData(true)]
@@ -194,7 +190,7 @@ public class CreatureTests : Scene {
 		Assert.True(Vector3.Angle(away, -head.forward) < 5 || Vector3.Angle(away, -head.right) < 5);
 		Assert.InRange(away.magnitude, 4.9f, 5.1f);
 		Assert.False(c.playerIsTarget);
-		Assert.InRange(Private(target.GetComponent<MovingTarget>(), "timer"), 0, 0.03f);
+		Assert.InRange((float)Private(target.GetComponent<MovingTarget>(), "timer"), 0, 0.03f);
 	}
 
 	[Fact]
@@ -206,9 +202,9 @@ public class CreatureTests : Scene {
 			Assert.Equal(i > 1, Vector3.Angle(tail.bones[i].up, Vector3.up) > 0.5f);
 		}
 		tail.kickTail(10000);
-		Assert.Equal(tail.maxFrequency, Private(tail, "targetFrequency"));
+		Assert.Equal(tail.maxFrequency, (float)Private(tail, "targetFrequency"));
 		tail.kickTail(0);
-		Assert.Equal(tail.defaultFrequency, Private(tail, "targetFrequency"));
+		Assert.Equal(tail.defaultFrequency, (float)Private(tail, "targetFrequency"));
 	}
 
 	[Fact]
