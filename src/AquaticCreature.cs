@@ -180,7 +180,7 @@ public class AquaticCreature : MonoBehaviour {
 		if(moveError > 0.001f) {
 			moveSpeed += maxAcceleration;
 		}
-		else {
+		else if(moveError < -0.001f) {
 			moveSpeed -= maxAcceleration / 5.0f;
 		}
 
@@ -314,7 +314,8 @@ public class AquaticCreature : MonoBehaviour {
 		}
 		playerIsTarget = false;
 
-		target.GetComponent<MovingTarget>().setTimer (0);
+		if(target.GetComponent<MovingTarget>() != null)
+			target.GetComponent<MovingTarget>().setTimer (0);
 
 		if(jawsAnimator!=null)
 			if(Random.Range(1, 4) == 3)

@@ -58,6 +58,7 @@ public class DynamicFish : MonoBehaviour {
 		if(kickTimer > 6.0f) {
 			targetFrequency = maxFrequency * amount;
 			targetAmplitude = maxAmplitude;
+			kickTimer = 0;
 		}
 		// Runs even when the kick is refused, keeping targetFrequency within
 		// defaultFrequency..maxFrequency.

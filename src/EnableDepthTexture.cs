@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs in the editor too, so the depth texture shows in the Scene view.
+/// Runs in the editor too, so the depth texture shows in the Scene view unless EnableInEditor is off.
 /// </summary>
 [ExecuteInEditMode]
 [RequireComponent(typeof(Camera))]
@@ -12,7 +12,8 @@ public class EnableDepthTexture : MonoBehaviour {
 
 	void OnEnable() {
 		// Requests a depth texture from the camera while enabled and turns it off on disable.
-		camera.depthTextureMode = UnityEngine.DepthTextureMode.Depth;
+		if(EnableInEditor || Application.isPlaying)
+			camera.depthTextureMode = UnityEngine.DepthTextureMode.Depth;
 	}
 
 	void OnDisable() {

@@ -211,7 +211,7 @@ public class LargeAquaticCreature : MonoBehaviour {
 		if(moveError > 0.001f) {
 			moveSpeed += maxAcceleration;
 		}
-		else {
+		else if(moveError < -0.001f) {
 			// Unlike the smaller creature, braking uses the full acceleration step.
 			moveSpeed -= maxAcceleration;
 		}
@@ -359,7 +359,8 @@ public class LargeAquaticCreature : MonoBehaviour {
 		}
 		playerIsTarget = false;
 
-		target.GetComponent<MovingTarget>().setTimer (0);
+		if(target.GetComponent<MovingTarget>() != null)
+			target.GetComponent<MovingTarget>().setTimer (0);
 
 		if(jawsAnimator!=null)
 			if(Random.Range(1, 4) == 3)

@@ -47,11 +47,10 @@ public class MovingTarget : MonoBehaviour {
 				if(angleTarget < smallestAngle) {
 					smallestAngle = angleTarget;
 					finalTarget = target;
-					// The object jumps to each better candidate, so it ends on the best one after
-					// the loop.
-					transform.position = finalTarget;
 				}
 			}
+			// Moved only after the loop, so every candidate is measured from the same start.
+			transform.position = finalTarget;
 			timer = 0f;
 
 		}

@@ -106,10 +106,14 @@ public class CreatureTests : Scene {
 	[Fact]
 	public void SpeedChangesSpeedUpKickTheTailAndRestartTheSway() {
 		dynamic c = Creature<AquaticCreature>(new Vector3(0, 0, 100));
+		// The tail takes a kick at most once in 6 seconds, the first on its start.
+		Run(6.1f);
+		float z = head.position.z;
 		c.speedChangeChance = 2;
-		Run(2);
-		Assert.InRange(head.position.z, 3, 6);
-		Assert.InRange((float)Private(tail, "amplitude"), 5, 60);
+		Run(0.1f);
+		Assert.InRange((float)Private(tail, "amplitude"), 1, 60);
+		Run(1.9f);
+		Assert.InRange(head.position.z - z, 3, 6);
 		Assert.InRange((float)Private(c, "swimTimer"), 0, 0.3f);
 	}
 
@@ -170,16 +174,18 @@ public class CreatureTests : Scene {
 	[Fact]
 	public void LargeCreatureKicksItsTailOnASpeedChange() {
 		dynamic c = Creature<LargeAquaticCreature>(new Vector3(0, 0, 100));
-		Run(2);
-		Assert.InRange((float)Private(tail, "amplitude"), 0, 1);
+		Run(6.1f);
+		Assert.InRange((float)Private(tail, "amplitude"), 0, 0.1f);
 		c.speedChangeChance = 2;
-		Run(2);
-		Assert.InRange((float)Private(tail, "amplitude"), 5, 60);
+		Run(0.1f);
+		Assert.InRange((float)Private(tail, "amplitude"), 1, 60);
 	}
 
-	[Theory, InlineData(false), InlineData(true)]
-	public void StruckCreatureTurnsAway(bool large) {
+	// A target may also be a plain transform, without a MovingTarget.
+	[Theory, InlineData(false, true), InlineData(true, true), InlineData(false, false), InlineData(true, false)]
+	public void StruckCreatureTurnsAway(bool large, bool moving) {
 		dynamic c = large ? Creature<LargeAquaticCreature>(new Vector3(0, 0, 20)) : Creature<AquaticCreature>(new Vector3(0, 0, 20));
+		if (!moving) { target = c.target = Add<Transform>("Plain target", new Vector3(0, 0, 20)); }
 		Add<BoxCollider>("Rock", new Vector3(0, 0, 3));
 		player.transform.position = new Vector3(0, -1, 10);
 		c.playerIsTarget = true;
@@ -190,7 +196,7 @@ public class CreatureTests : Scene {
 		Assert.True(Vector3.Angle(away, -head.forward) < 5 || Vector3.Angle(away, -head.right) < 5);
 		Assert.InRange(away.magnitude, 4.9f, 5.1f);
 		Assert.False(c.playerIsTarget);
-		Assert.InRange((float)Private(target.GetComponent<MovingTarget>(), "timer"), 0, 0.03f);
+		if (moving) { Assert.InRange((float)Private(target.GetComponent<MovingTarget>(), "timer"), 0, 0.03f); }
 	}
 
 	[Fact]
@@ -201,8 +207,10 @@ public class CreatureTests : Scene {
 			Assert.InRange(Vector3.Angle(-tail.bones[i].right, tail.targets[i].position - tail.bones[i].position), 0, 0.1f);
 			Assert.Equal(i > 1, Vector3.Angle(tail.bones[i].up, Vector3.up) > 0.5f);
 		}
+		Run(6.1f);
 		tail.kickTail(10000);
 		Assert.Equal(tail.maxFrequency, (float)Private(tail, "targetFrequency"));
+		Run(6.1f);
 		tail.kickTail(0);
 		Assert.Equal(tail.defaultFrequency, (float)Private(tail, "targetFrequency"));
 	}
