@@ -18,6 +18,6 @@ public class Detritus : MonoBehaviour {
 	void Update () {
 		// The debris sits heightOffset above the swimmer and shifts with the current throttle, so
 		// it leads in the direction of movement.
-		this.transform.position = origin + (controller).transform.position + controller.MoveThrottle*throttleInfluence;
+		this.transform.position = origin + controller.transform.position + controller.MoveThrottle*throttleInfluence;
 	}
 }

@@ -195,7 +195,7 @@ public class LargeAquaticCreature : MonoBehaviour {
 		else {
 			targetPos = target.position;
 
-			if(((target.position) - head.position).magnitude < 2f && target.GetComponent<MovingTarget>() != null) {
+			if((target.position - head.position).magnitude < 2f && target.GetComponent<MovingTarget>() != null) {
 				target.GetComponent<MovingTarget>().change();
 			}
 		}
@@ -226,7 +226,6 @@ public class LargeAquaticCreature : MonoBehaviour {
 
 
 
-		moveDirection = Vector3.zero;
 		moveDirection = new Vector3(0, 0 ,1.0f);
 		head.transform.Translate(moveDirection * Time.deltaTime * moveSpeed);
 
