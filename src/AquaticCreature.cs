@@ -301,7 +301,7 @@ public class AquaticCreature : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Picks a new target 5 units behind or to the right and drops the player, so the creature
+	/// Picks a new target 5 units behind or to the left and drops the player, so the creature
 	/// turns away after a hit; bites one time in three.
 	/// </summary>
 	void StruckSomething(Vector3 normal) {
